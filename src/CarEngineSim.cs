@@ -16,6 +16,11 @@ public class CarEngineSim : MonoBehaviour
 
     public EngineSoundField engineSound;
 
+    /// <summary>
+    /// Draws the engine sound's field with the live throttle, rpm and load
+    /// </summary>
+    public EngineSoundGizmo gizmo;
+
 
     
     public bool autoThrottle;
@@ -363,6 +368,11 @@ void FixedUpdate () {
         if ((car != currCar) || (engineSound != currEngineSound))
         {
             ChangeEngine ();
+        }
+
+        if (gizmo && currEngineSound)
+        {
+            gizmo.Draw (currEngineSound, currThrottle, engineRpm, engineLoad);
         }
     }
     #endregion
