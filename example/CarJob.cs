@@ -21,7 +21,7 @@ public static class CarJob
         engineSound.field.layers = new[]
         {
             Layer(sound, "Engine", 0, 1000, -1, 0, 0, 1000, 1, 0, 0, 3500, -1, 0, 0, 3500, 1, 0, 0, 6500, -1, 0, 0, 6500, 1, 0, 0),
-            Layer(sound, "Intake", 0.3f, 2000, 0.5f, 1500, 0.5f, 5500, 0.5f, 0, 0),
+            Layer(sound, "Intake", 0.5f, 2000, 0.5f, 1500, 0.5f, 5500, 0.5f, 0, 0),
         };
 
         sim = new GameObject("Engine").AddComponent<CarEngineSim>();
@@ -63,14 +63,9 @@ public static class CarJob
         Host.Start(engine);
         // The pedal is pressed once the engine has started: a new engine sets it back to 0.
         sim.throttle = sim.autoThrottle ? 0 : float.Parse(input[0], CultureInfo.InvariantCulture);
-        for (int step = 1; step * Time.fixedDeltaTime <= seconds + 0.0001f; step++)
+        Host.Run(seconds, 25, t =>
         {
-            Host.FixedStep(engine);
-            if (step % 25 != 0)
-            {
-                continue;
-            }
-            System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0:0.00}s rpm {1:0} load {2:0.00}", step * Time.fixedDeltaTime, field.node.x, field.node.y));
+            System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0:0.00}s rpm {1:0} load {2:0.00}", t, field.node.x, field.node.y));
             foreach (SoundFieldLayer layer in field.layers)
             {
                 foreach (SoundFieldSample sample in layer.samples)
@@ -79,17 +74,13 @@ public static class CarJob
                     System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "    {0,-18} mix {1:0.00} volume {2:0.00} pitch {3:0.00}", sample.name, sample.mix, source.volume, source.pitch));
                 }
             }
-        }
+        }, engine);
 
         Drawing.primitives.Clear();
         engine.SendMessage("OnDrawGizmos");
         // The same field in immediate mode, drawn below the gizmo one.
         sim.gizmo.transform.position = new Vector3(0, -1.6f, 0);
         sim.gizmo.DrawGL(sim.engineSound, sim.throttle, field.node.x, field.node.y);
-        System.Console.WriteLine("drawn: " + Drawing.primitives.Count + " primitives");
-        if (input.Length > 2)
-        {
-            Host.WriteSvg(input[2]);
-        }
+        Host.ShowDrawing(input.Length > 2 ? input[2] : null);
     }
 }

@@ -22,15 +22,14 @@ public static class CopLightsJob
         }
 
         Host.Start(car);
-        for (int step = 1; step * Time.fixedDeltaTime <= seconds + 0.0001f; step++)
+        Host.Run(seconds, 1, t =>
         {
-            Host.FixedStep(car);
-            string line = (step * Time.fixedDeltaTime).ToString("0.00", CultureInfo.InvariantCulture) + "s";
+            string line = t.ToString("0.00", CultureInfo.InvariantCulture) + "s";
             foreach (GameObject light in lights)
             {
                 line += "  " + light.name + (light.activeSelf ? " on " : " off");
             }
             System.Console.WriteLine(line);
-        }
+        }, car);
     }
 }

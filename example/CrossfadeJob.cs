@@ -16,16 +16,12 @@ public static class CrossfadeJob
         float seconds = float.Parse(input[1], CultureInfo.InvariantCulture);
 
         Host.Start(engine);
-        for (int step = 1; step * Time.fixedDeltaTime <= seconds + 0.0001f; step++)
+        Host.Run(seconds, 25, t =>
         {
-            Host.FixedStep(engine);
-            if (step % 25 == 0)
-            {
-                System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
-                    "{0:0.00}s rpm {1,5:0} load {2:0.00} | load sound vol {3:0.00} pitch {4:0.00} {5} | coast sound vol {6:0.00} pitch {7:0.00} {8}",
-                    step * Time.fixedDeltaTime, test.rpm, test.load, test.loadAudio.volume, test.loadAudio.pitch, test.loadAudio.isPlaying ? "playing" : "stopped",
-                    test.coastAudio.volume, test.coastAudio.pitch, test.coastAudio.isPlaying ? "playing" : "stopped"));
-            }
-        }
+            System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
+                "{0:0.00}s rpm {1,5:0} load {2:0.00} | load sound vol {3:0.00} pitch {4:0.00} {5} | coast sound vol {6:0.00} pitch {7:0.00} {8}",
+                t, test.rpm, test.load, test.loadAudio.volume, test.loadAudio.pitch, test.loadAudio.isPlaying ? "playing" : "stopped",
+                test.coastAudio.volume, test.coastAudio.pitch, test.coastAudio.isPlaying ? "playing" : "stopped"));
+        }, engine);
     }
 }

@@ -41,28 +41,19 @@ public static class EngineSimJob
         Host.Start(host);
         // The pedal is pressed once the engine has started: a new engine sets it back to 0.
         sim.throttle = sim.autoThrottle ? 0 : float.Parse(input[0], CultureInfo.InvariantCulture);
-        for (int step = 1; step * Time.fixedDeltaTime <= seconds + 0.0001f; step++)
+        Host.Run(seconds, 25, t =>
         {
-            Host.FixedStep(host);
-            if (step % 25 != 0)
-            {
-                continue;
-            }
             System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0:0.00}s rpm {1:0} load {2:0.00} engine point {3:0.00}/{4:0.00}",
-                step * Time.fixedDeltaTime, sim.rpm, sim.load, sim.engine.rpmLoad.x, sim.engine.rpmLoad.y));
+                t, sim.rpm, sim.load, sim.engine.rpmLoad.x, sim.engine.rpmLoad.y));
             foreach (EngineSample sample in sim.engine.samples)
             {
                 AudioSource source = sample.GetComponent<AudioSource>();
                 System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "    {0,-14} mix {1:0.00} volume {2:0.00} pitch {3:0.00}", sample.name, sample.mix, source.volume, source.pitch));
             }
-        }
+        }, host);
 
         Drawing.primitives.Clear();
         host.SendMessage("OnDrawGizmos");
-        System.Console.WriteLine("drawn: " + Drawing.primitives.Count + " primitives");
-        if (input.Length > 2)
-        {
-            Host.WriteSvg(input[2]);
-        }
+        Host.ShowDrawing(input.Length > 2 ? input[2] : null);
     }
 }

@@ -28,9 +28,28 @@ public static class Host
         Time.time = Time.fixedTime;
     }
 
-    // Writes what Gizmos and GL recorded as SVG: x to the right, y up, each primitive in its colour.
-    public static void WriteSvg(string path)
+    // Runs fixed steps for the seconds given, reporting the time after every `every` steps.
+    public static void Run(float seconds, int every, System.Action<float> report, params GameObject[] scene)
     {
+        for (int step = 1; step * Time.fixedDeltaTime <= seconds + 0.0001f; step++)
+        {
+            FixedStep(scene);
+            if (step % every == 0)
+            {
+                report(step * Time.fixedDeltaTime);
+            }
+        }
+    }
+
+    // Prints how much Gizmos and GL recorded and, given a path, writes it as SVG: x to the right,
+    // y up, each primitive in its colour.
+    public static void ShowDrawing(string path)
+    {
+        System.Console.WriteLine("drawn: " + Drawing.primitives.Count + " primitives");
+        if (path == null)
+        {
+            return;
+        }
         float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
         foreach (Primitive p in Drawing.primitives)
         {
@@ -58,6 +77,6 @@ public static class Host
             svg.AppendFormat(CultureInfo.InvariantCulture, "<{0} points=\"{1}\" {2} opacity=\"{3:0.###}\"/>\n", p.filled ? "polygon" : "polyline", points, paint, p.color.a);
         }
         File.WriteAllText(path, svg.Append("</svg>\n").ToString());
-        System.Console.WriteLine("drawing: " + Drawing.primitives.Count + " primitives written to " + path);
+        System.Console.WriteLine("written to " + path);
     }
 }

@@ -24,10 +24,7 @@ public class CarEngineSimTests
 
     private void Run(float seconds)
     {
-        for (int i = 0; i < seconds / Time.fixedDeltaTime; i++)
-        {
-            Host.FixedStep(engine);
-        }
+        Host.Run(seconds, 1, t => { }, engine);
     }
 
     private static SoundFieldSample Sample(SoundFieldLayer layer, float x, float y)
@@ -99,8 +96,9 @@ public class CarEngineSimTests
     public void LayerMixesSumToOneAndABoxHoldingTheNodeTakesItAll()
     {
         sim.overrideEngineSimulation = true;
-        sim.overrideRpm = 2200;
-        sim.overrideLoad = 0.6f;
+        // inside the intake's box, with its other sample in reach
+        sim.overrideRpm = 2700;
+        sim.overrideLoad = 0.7f;
         Run(0.02f);
         Assert.Equal(new[] { 1f, 0f }, Array.ConvertAll(Field.layers[1].samples, s => s.mix));
         float sum = 0;

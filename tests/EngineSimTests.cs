@@ -17,10 +17,7 @@ public class EngineSimTests
 
     private void Run(float seconds)
     {
-        for (int i = 0; i < seconds / Time.fixedDeltaTime; i++)
-        {
-            Host.FixedStep(host);
-        }
+        Host.Run(seconds, 1, t => { }, host);
     }
 
     private static EngineSoundCrossfade Engine(params float[] points)

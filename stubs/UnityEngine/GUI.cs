@@ -10,7 +10,7 @@ namespace UnityEngine
 
         public static void Label(string text)
         {
-            System.Console.WriteLine("| " + text);
+            System.Console.WriteLine("| " + text.Replace("\n", "\n| "));
         }
 
         public static bool Button(string text)
