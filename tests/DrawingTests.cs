@@ -65,13 +65,13 @@ public class DrawingTests
         {
             Application.isPlaying = playing;
             Drawing.primitives.Clear();
-            sim.SendMessage("OnDrawGizmos");
+            sim.gameObject.SendMessage("OnDrawGizmos");
             AssertRpmGrid();
             Assert.Equal(6 * 36, Count(blue, false));
             Assert.Equal(playing ? 1 : 0, Count(orange, true));
         }
         Application.isPlaying = true;
-        sim.SendMessage("OnDrawGizmos");
+        sim.gameObject.SendMessage("OnDrawGizmos");
         Vector3[] marker = Drawing.primitives.Last(p => p.filled).points;
         Assert.Equal((node.x - 1000) / 7000, marker.Average(v => v.x), 4);
         Assert.Equal((node.y + 1) / 2, marker.Average(v => v.y), 4);

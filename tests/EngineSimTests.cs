@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Dismount.Vehicular;
 using UnityEngine;
 using Xunit;
@@ -49,6 +50,13 @@ public class EngineSimTests
         AudioSource source = high.GetComponent<AudioSource>();
         Assert.Equal(0.8f * high.mix, source.volume, 4);
         Assert.Equal(sim.rpm / (1000 + 0.9f * 7000), source.pitch, 4);
+
+        Drawing.primitives.Clear();
+        host.SendMessage("OnDrawGizmos");
+        // a mix ring for each sample, and the outline's five edges from sample to sample
+        Assert.Equal(6 * 36, Drawing.primitives.Count(p => p.color.Equals(new Color(0.2f, 0.6f, 1f, 1f))));
+        Vector3[] points = Array.ConvertAll(sim.engine.samples, s => new Vector3(s.rpmLoad.x, s.rpmLoad.y, 0));
+        Assert.Equal(5, Drawing.primitives.Count(p => p.points.Length == 2 && !p.points[0].Equals(p.points[1]) && p.points.All(v => points.Contains(v))));
     }
 
     [Fact]

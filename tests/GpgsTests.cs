@@ -111,6 +111,15 @@ public class GpgsTests
     }
 
     [Fact]
+    public void GooglePlayConnectedIsAskedOfTheDevice()
+    {
+        Assert.True(GPGS.IsGooglePlayConnected());
+        AndroidJavaObject.googlePlayConnected = false;
+        Assert.False(GPGS.IsGooglePlayConnected());
+        AndroidJavaObject.googlePlayConnected = true;
+    }
+
+    [Fact]
     public void AnyOtherFailedSignInIsReportedAtOnce()
     {
         LogIn("gus", "NETWORK_ERROR");

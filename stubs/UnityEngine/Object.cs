@@ -1,6 +1,6 @@
 // Stand-in for the engine (UnityEngine): the scene objects and their components. A whole engine
 // is not rebuilt; this holds what the project's scripts call, and the engine's calls of a
-// component's messages (Awake when it is added, SendMessage by name).
+// component's messages (Awake when it is added, GameObject.SendMessage by name).
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -118,11 +118,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObject.SendMessage(methodName);
         }
 
         internal void Message(string methodName)
