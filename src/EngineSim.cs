@@ -37,14 +37,14 @@ public class EngineSim : MonoBehaviour
 		if ( currEngine )
 			currEngine.Stop();
 
-		// A null engine only stops the old one; currEngine keeps pointing at it.
+		// A null engine only stops the old one and clears currEngine.
+		currEngine	= newEngine;
 		if ( newEngine )
 		{
 			// Everything is reset so the new engine does not start from the previous engine's rpm
 			// and load.
 			currThrottle	= throttle	= 0.0f;
 			rpm				= load		= 0.0f;
-			currEngine	= newEngine;
 			// The sim takes the engine's rpm range, overwriting any values set in the inspector.
 			minRpm		= currEngine.minRpm;
 			maxRpm		= currEngine.maxRpm;
@@ -160,8 +160,9 @@ public class EngineSim : MonoBehaviour
 			rpm						= Mathf.Clamp( rpm, minRpm, maxRpm );
 		}
 
-		// Runs every tick without a null check, so a scene with no engine assigned throws here.
-		currEngine.UpdateSound( currThrottle, load, rpm );
+		// With no engine assigned the sim still runs, with nothing to sound.
+		if ( currEngine )
+			currEngine.UpdateSound( currThrottle, load, rpm );
 	}
 
 	////////////////////////////////////////

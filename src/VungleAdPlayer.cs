@@ -21,7 +21,11 @@ public class VungleAdPlayer : AdPlayer
         // one.
         string[] dicKeys = new string[placementsDic.Keys.Count];
         placementsDic.Keys.CopyTo(dicKeys, 0);
+        #if UNITY_IOS
+        string appId = iosAppId;
+        #else
         string appId = androidAppId;
+        #endif
         Vungle.init(appId, dicKeys);
     }
 
