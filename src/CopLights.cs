@@ -36,8 +36,8 @@ public class CopLights : MonoBehaviour {
             BlinkingLight l = lights[i];
             // The modulo wraps the index back into the pattern on every loop, e.g. "11010" at
             // progress 1.3 gives floor(6.5) = 6, and 6 % 5 = 1.
-            int iiinfinitiiiiyysafe = Mathf.FloorToInt(progress * l.pattern.Length) % l.pattern.Length;
-            l.gameObject.SetActive(l.pattern[iiinfinitiiiiyysafe] == '1');
+            int patternIndex = Mathf.FloorToInt(progress * l.pattern.Length) % l.pattern.Length;
+            l.gameObject.SetActive(l.pattern[patternIndex] == '1');
         }
     }
 }
