@@ -66,7 +66,7 @@ public class EngineSoundGizmo : MonoBehaviour
 		Vector3 right = Vector3.right;
 		Vector3 forward = Vector3.forward;
 
-		Vector3 trottlePos = Vector3.zero - right * 0.2f;
+		Vector3 throttlePos = Vector3.zero - right * 0.2f;
 
 		Vector3 textOffset = right * 0.015f;
 		Vector3 textOffset2 = up * 0.025f;
@@ -88,34 +88,34 @@ public class EngineSoundGizmo : MonoBehaviour
 
 		Gizmos.color = bgColour;
 		// The background spans z from -0.001 to 0, so it sits just behind the lines drawn at z 0.
-		Gizmos.DrawCube(trottlePos + up * 0.5f + forward * -0.0005f, new Vector3(0.2f, 1.2f, 0.001f));
+		Gizmos.DrawCube(throttlePos + up * 0.5f + forward * -0.0005f, new Vector3(0.2f, 1.2f, 0.001f));
 		Gizmos.color = textColour;
-		Vector3 trottleLabelPos = trottlePos - up * 0.05f;
-		GizmoUtils.DrawLineString("THROTTLE", trottleLabelPos, textOffset, textOffset2, textOffset3, 5);
+		Vector3 throttleLabelPos = throttlePos - up * 0.05f;
+		GizmoUtils.DrawLineString("THROTTLE", throttleLabelPos, textOffset, textOffset2, textOffset3, 5);
 		Gizmos.color = lightLineColour;
-		Gizmos.DrawLine(trottlePos, trottlePos + up);
+		Gizmos.DrawLine(throttlePos, throttlePos + up);
 		float step = 1f;
 		// Ends at 1 + step/2 so the tick at 1 is still drawn when repeated float adds overshoot.
 		// With a step of 0.1 that end tick would otherwise be lost.
 		for(float t = 0f; t < 1f + step * 0.5f; t += step)
 		{
-			Gizmos.DrawLine(trottlePos + t * up - right * 0.05f, trottlePos + t * up + right * 0.05f);
+			Gizmos.DrawLine(throttlePos + t * up - right * 0.05f, throttlePos + t * up + right * 0.05f);
 		}
 		Gizmos.color = darkLineColour;
 		step = 0.5f;
 		for (float t = 0f; t < 1f + step * 0.5f; t += step)
 		{
-			Gizmos.DrawLine(trottlePos + t * up - right * 0.05f, trottlePos + t * up + right * 0.05f);
+			Gizmos.DrawLine(throttlePos + t * up - right * 0.05f, throttlePos + t * up + right * 0.05f);
 		}
 		step = 0.1f;
 		for (float t = 0f; t < 1f + step * 0.5f; t += step)
 		{
-			Gizmos.DrawLine(trottlePos + t * up - right * 0.05f, trottlePos + t * up + right * 0.05f);
+			Gizmos.DrawLine(throttlePos + t * up - right * 0.05f, throttlePos + t * up + right * 0.05f);
 		}
 		Gizmos.color = textColour;
 		// Centred at throttle/2 with height throttle, so the bar grows up from the base of a 0..1
 		// scale.
-		Gizmos.DrawCube(trottlePos + throttle * up * 0.5f, new Vector3(0.02f, throttle, 0.001f));
+		Gizmos.DrawCube(throttlePos + throttle * up * 0.5f, new Vector3(0.02f, throttle, 0.001f));
 
 		// clamp to any arbitrary layer that might be visible
 		showLayer = Mathf.Clamp(showLayer, 0, field.layers.Length - 1);
@@ -220,10 +220,10 @@ public class EngineSoundGizmo : MonoBehaviour
 			}
 
 			Gizmos.color = draw1;
-			// The inner ring shows the sample's volume and the outer ring shows its share of the
+			// One ring shows the sample's volume and a smaller one inside it shows its share of the
 			// blend. With multiplier 1, volume 0.8 and mix 0.5 the radii are 0.08 and 0.04.
-			float innerRadius = layer.volumeMultiplier * sample.originalVolume * 0.1f;
-			GizmoUtils.DrawEllipse(Vector3.zero + samplePos, up, right, innerRadius, 36, false);
+			float volumeRadius = layer.volumeMultiplier * sample.originalVolume * 0.1f;
+			GizmoUtils.DrawEllipse(Vector3.zero + samplePos, up, right, volumeRadius, 36, false);
 
 			Gizmos.color = draw2;
 			// The box is drawn only for samples with an area. Its size comes from the scaled
@@ -239,8 +239,8 @@ public class EngineSoundGizmo : MonoBehaviour
 			}
 
 			Gizmos.color = colour;
-			float outerRadius = layer.volumeMultiplier * sample.mix * sample.originalVolume * 0.1f;
-			GizmoUtils.DrawEllipse(Vector3.zero + samplePos, up, right, outerRadius, 36, false);
+			float mixRadius = layer.volumeMultiplier * sample.mix * sample.originalVolume * 0.1f;
+			GizmoUtils.DrawEllipse(Vector3.zero + samplePos, up, right, mixRadius, 36, false);
 		}
 
 		// draw current rpms and level
@@ -399,8 +399,8 @@ public class EngineSoundGizmo : MonoBehaviour
 				draw2 = weightedColour;
 			}
 
-			float innerRadius = layer.volumeMultiplier * sample.originalVolume * 0.1f;
-			GLDraw.Ellipse(zero + samplePos, right * innerRadius, up * innerRadius, draw1, false);
+			float volumeRadius = layer.volumeMultiplier * sample.originalVolume * 0.1f;
+			GLDraw.Ellipse(zero + samplePos, right * volumeRadius, up * volumeRadius, draw1, false);
 
 			if (sample.width > 0f || sample.height > 0f)
 			{
@@ -417,8 +417,8 @@ public class EngineSoundGizmo : MonoBehaviour
 				GLDraw.Line(r + u, r + f + u, draw2);
 			}
 
-			float outerRadius = layer.volumeMultiplier * sample.mix * sample.originalVolume * 0.1f;
-			GLDraw.Ellipse(zero + samplePos, right * outerRadius, up * outerRadius, colour, true);
+			float mixRadius = layer.volumeMultiplier * sample.mix * sample.originalVolume * 0.1f;
+			GLDraw.Ellipse(zero + samplePos, right * mixRadius, up * mixRadius, colour, true);
 		}
 
 
