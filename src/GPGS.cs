@@ -89,21 +89,21 @@ public class GPGS : MonoBehaviour
 
     static public bool IsGooglePlayConnected()
     {
-        bool shouldShowWarning = false;
+        bool isConnected = false;
 
         #if UNITY_ANDROID
         using (var unityClass = new AndroidJavaClass("com.norvemex.obtevel.Prime31UnityPlayerNativeActivity"))
         {
             using (var unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity"))
             {
-                shouldShowWarning = unityActivity.Call<bool>("isGooglePlayConnected");
+                isConnected = unityActivity.Call<bool>("isGooglePlayConnected");
             }
         }
         #endif
         
-        Debug.Log("IsGooglePlayConnected(): " + shouldShowWarning);
+        Debug.Log("IsGooglePlayConnected(): " + isConnected);
         
-        return shouldShowWarning;
+        return isConnected;
     }
 
     public static bool IsLoggedIn()
@@ -305,18 +305,18 @@ public class GPGS : MonoBehaviour
             return;
         int index = 0;
 
-        List<Dismount.Leaderboards.LeaderboardEntry> temp = scores.ConvertAll(input => {
-            Dismount.Leaderboards.LeaderboardEntry cm = new Dismount.Leaderboards.LeaderboardEntry();
-            cm.name = input.displayName;
-            cm.rank = (int)input.rank;
-            cm.score = (int)input.value;
+        List<Dismount.Leaderboards.LeaderboardEntry> entries = scores.ConvertAll(input => {
+            Dismount.Leaderboards.LeaderboardEntry entry = new Dismount.Leaderboards.LeaderboardEntry();
+            entry.name = input.displayName;
+            entry.rank = (int)input.rank;
+            entry.score = (int)input.value;
             if (input.playerId.Equals(player_id))
                 player_index = index;
             index++;
-            return cm;
+            return entry;
         });
 
-        DismountGame.uiManager.PopulateLeaderboard(temp, player_index);
+        DismountGame.uiManager.PopulateLeaderboard(entries, player_index);
     }
 
     private static void UpdateGPGS()
