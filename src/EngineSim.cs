@@ -392,7 +392,7 @@ public class EngineSim : MonoBehaviour
 
 		// display user settings position
 		//
-		float			rpmPercent		= (rpm - currEngine.minRpm) / (float)(currEngine.maxRpm - currEngine.minRpm);
+		float			rpmPercent		= (rpm - currEngine.minRpm) / (currEngine.maxRpm - currEngine.minRpm);
 
 		Gizmos.color	= clrR2;
 		GizmoUtils.DrawEllipse( pos + new Vector3( rpmPercent, load, 0 ), up, across, 0.015f, 18, false );

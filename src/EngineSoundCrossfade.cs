@@ -130,7 +130,7 @@ namespace Dismount.Vehicular
 		/// </summary>
 		public void UpdateSound( float throttle, float load, float rpm )
 		{
-			float		rpmRange	= (float)( maxRpm - minRpm );
+			float		rpmRange	= maxRpm - minRpm;
 
 			rpmLoad			= new Vector2( ( rpm - minRpm ) / rpmRange, load );
 
