@@ -137,9 +137,9 @@ public class CarEngineSim : MonoBehaviour
         Vector2[] samples = new Vector2[101];
 
         float samplerpm = 0;
-        for (int i = 0; i < 101; i ++)
+        for (int i = 0; i < samples.Length; i ++)
         {
-            float currThrottle = i * 0.01f;
+            float sampleThrottle = i * 0.01f;
 
             // The sweep resumes from the previous throttle's RPM, so the sampled RPMs never
             // decrease with throttle. If friction never overtakes torque below curveMaxRpm, the
@@ -147,12 +147,12 @@ public class CarEngineSim : MonoBehaviour
             for (float currRpm = samplerpm; currRpm < car.curveMaxRpm ;currRpm += 10)
             {
                 
-                float torqueOutput = EngineTorqueAt (currRpm) * currThrottle;
+                float torqueOutput = EngineTorqueAt (currRpm) * sampleThrottle;
                 float frictionTorque = EngineFrictionTorqueAt (currRpm);
 
                 if (frictionTorque > torqueOutput)
                 {
-                    samples[i].x = currThrottle;
+                    samples[i].x = sampleThrottle;
                     samples[i].y = currRpm;
 
 
